@@ -137,8 +137,8 @@ internal partial class Module1
     // The link button's cursor.
     internal static unsafe HICON__* bac;
 
-    // The static objects that blf, bqq, bxs and ccm destroy.
-    private static fe bld, bqo, bxq, cck;
+    // The static objects that blf, bqq, bxs and ccm destroy, in native memory as C++ statics are.
+    private static unsafe readonly fe* bld = (fe*)@new(1), bqo = (fe*)@new(1), bxq = (fe*)@new(1), cck = (fe*)@new(1);
 
     // The module's initializer.
     static unsafe Module1()
@@ -277,35 +277,11 @@ internal partial class Module1
         cih();
     }
 
-    internal static unsafe void blf()
-    {
-        fixed (fe* p = &bld)
-        {
-            bro(p);
-        }
-    }
+    internal static unsafe void blf() => bro(bld);
 
-    internal static unsafe void bqq()
-    {
-        fixed (fe* p = &bqo)
-        {
-            bro(p);
-        }
-    }
+    internal static unsafe void bqq() => bro(bqo);
 
-    internal static unsafe void bxs()
-    {
-        fixed (fe* p = &bxq)
-        {
-            bro(p);
-        }
-    }
+    internal static unsafe void bxs() => bro(bxq);
 
-    internal static unsafe void ccm()
-    {
-        fixed (fe* p = &cck)
-        {
-            bro(p);
-        }
-    }
+    internal static unsafe void ccm() => bro(cck);
 }
