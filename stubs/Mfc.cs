@@ -4,6 +4,7 @@
 // which is also the window's handle.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace ATL
@@ -99,12 +100,14 @@ internal partial class Module1
         internal AFX_MSGMAP* map;
         internal nint parent;
         internal uint style;
-        internal int x, y, cx, cy, result;
+        internal int x, y, cx, cy, result, seq;
         internal string cls, text;
     }
 
-    // The windows, by CWnd pointer (their handle); in creation order while none is destroyed.
+    // The windows, by CWnd pointer (their handle); and how many were made.
     internal static Dictionary<nint, Wnd> cpx = new Dictionary<nint, Wnd>();
+
+    private static int cqi;
 
     // A list control's rows, by CListCtrl pointer: each row's text and data.
     internal static Dictionary<nint, List<(string text, long data)>> cpy = new Dictionary<nint, List<(string text, long data)>>();
@@ -176,7 +179,7 @@ internal partial class Module1
     // CWnd::CreateEx with the class's message map: 1, or 0 when WM_CREATE answers -1.
     internal static unsafe int cpk(CWnd* self, tagCREATESTRUCTW* cs, AFX_MSGMAP* map)
     {
-        cpx[(nint)self] = new Wnd { map = map, parent = (nint)cs->hwndParent, style = cs->style, x = cs->x, y = cs->y, cx = cs->cx, cy = cs->cy, cls = new string(cs->lpszClass), text = new string(cs->lpszName) };
+        cpx[(nint)self] = new Wnd { seq = ++cqi, map = map, parent = (nint)cs->hwndParent, style = cs->style, x = cs->x, y = cs->y, cx = cs->cx, cy = cs->cy, cls = new string(cs->lpszClass), text = new string(cs->lpszName) };
         if (SendMessageW((HWND__*)self, 1, 0, (long)cs) == -1)
         {
             cpx.Remove((nint)self);
@@ -193,18 +196,8 @@ internal partial class Module1
         return cpk((CWnd*)self, &cs, null);
     }
 
-    internal static List<nint> cqe(nint parent)
-    {
-        List<nint> children = new List<nint>();
-        foreach (KeyValuePair<nint, Wnd> w in cpx)
-        {
-            if (w.Value.parent == parent)
-            {
-                children.Add(w.Key);
-            }
-        }
-        return children;
-    }
+    // A window's children, in creation order.
+    internal static List<nint> cqe(nint parent) => cpx.Where(w => w.Value.parent == parent).OrderBy(w => w.Value.seq).Select(w => w.Key).ToList();
 
     internal static unsafe int DestroyWindow(HWND__* hWnd)
     {
