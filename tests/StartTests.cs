@@ -20,8 +20,11 @@ public unsafe class StartTests
     // With an argument: ends the process through ProcessTermination, which runs no exit handler.
     public static int Main(string[] args)
     {
-        AppDomain.CurrentDomain.ProcessExit += (s, a) => Console.WriteLine("handler");
-        Module1.ProcessTermination();
+        if (args.Length == 1)
+        {
+            AppDomain.CurrentDomain.ProcessExit += (s, a) => Console.WriteLine("handler");
+            Module1.ProcessTermination();
+        }
         return 1;
     }
 
