@@ -118,7 +118,7 @@ internal partial class Module1
     private static Dictionary<string, nint> cqg = new Dictionary<string, nint>();
 
     // Posted messages: window, message, wParam, lParam.
-    internal static Queue<(nint, uint, ulong, long)> cqa = new Queue<(nint, uint, ulong, long)>();
+    private static Queue<(nint, uint, ulong, long)> cqa = new Queue<(nint, uint, ulong, long)>();
 
     // The application object, as AfxGetApp answers it.
     private static unsafe CWinApp* cqb;

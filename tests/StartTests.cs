@@ -35,6 +35,7 @@ public unsafe class StartTests
         StringWriter output = new StringWriter();
         Console.SetOut(output);
         Module1.gMailItemsBody = null;
+        Module1.gOstRepair = null;
         int code = Module1.Main();
         Console.SetOut(stdout);
         Assert.Equal(0, code);
