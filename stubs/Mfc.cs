@@ -430,9 +430,10 @@ internal partial class Module1
     internal static unsafe int clv(CWnd* self, int xLeft, int yTop, tagVARIANT* pvarChild)
     {
         *pvarChild = default;
-        for (int i = clz(self); i >= 0; i--)
+        List<nint> children = cqe((nint)self);
+        for (int i = children.Count; i >= 0; i--)
         {
-            Wnd w = cqh(self, new tagVARIANT { lVal = i });
+            Wnd w = cpx[(i == 0) ? (nint)self : children[i - 1]];
             if (xLeft >= w.x && xLeft < w.x + w.cx && yTop >= w.y && yTop < w.y + w.cy)
             {
                 pvarChild->vt = 3; // VT_I4
