@@ -813,7 +813,7 @@ internal partial class Module1
         if (bgz)
         {
             _cexit();
-            __native_startup_state = __enative_startup_state.__initialized;
+            __native_startup_state = __enative_startup_state.__uninitialized;
             bgz = false;
         }
         bgv = false;

@@ -93,6 +93,7 @@ public unsafe class StartTests
         Assert.Equal("a", log);
         Assert.False(Module1.bgs || Module1.bgv);
         Assert.Equal(0, Module1.bgq);
+        Assert.Equal(__enative_startup_state.__uninitialized, Module1.__native_startup_state);
         // The module loads again, as the initializer loads it.
         LanguageSupport languageSupport;
         Module1.chl(&languageSupport);
