@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading;
 using ATL;
-using e;
+using CrtImplementationDetails;
 
 internal partial class Module1
 {
@@ -157,7 +157,7 @@ internal partial class Module1
     internal static unsafe void bmg(CLeftView* self, ulong nIDEvent) => cki((CWnd*)self);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmn(ATL.am* str1, char* psz2) => cld(str1, psz2) == 0;
+    internal static unsafe bool bmn(ATL.CStringT* str1, char* psz2) => cld(str1, psz2) == 0;
 
     internal static unsafe void bmv(CTreeView* self) => clp((CCtrlView*)self);
 
@@ -787,7 +787,7 @@ internal partial class Module1
     [SecurityCritical]
     internal static unsafe void cha(LanguageSupport* self)
     {
-        chr((ij*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        chr((gcroot*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         cgr();
     }
 
@@ -795,7 +795,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void che(LanguageSupport* self)
     {
-        chr((ij*)self, "The C++ module failed to load during registration for the unload events.\n");
+        chr((gcroot*)self, "The C++ module failed to load during registration for the unload events.\n");
         cgi(chj);
     }
 
@@ -868,14 +868,14 @@ internal partial class Module1
     [SecurityCritical]
     internal static unsafe LanguageSupport* chl(LanguageSupport* self)
     {
-        cho((ij*)self);
+        cho((gcroot*)self);
         return self;
     }
 
     [SecurityCritical]
     internal static unsafe void chm(LanguageSupport* self)
     {
-        chq((ij*)self);
+        chq((gcroot*)self);
     }
 
     [SecurityCritical]
@@ -887,7 +887,7 @@ internal partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            chr((ij*)self, "The C++ module failed to load.\n");
+            chr((gcroot*)self, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
@@ -910,7 +910,7 @@ internal partial class Module1
             }
             // Rethrows with the last failure message stored through chr, so the error names the
             // stage that failed.
-            cgh(chs((ij*)self), innerException);
+            cgh(chs((gcroot*)self), innerException);
         }
         catch
         {
@@ -918,13 +918,13 @@ internal partial class Module1
             {
                 chk(self, null);
             }
-            cgh(chs((ij*)self), null);
+            cgh(chs((gcroot*)self), null);
         }
     }
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe ij* cho(ij* self)
+    internal static unsafe gcroot* cho(gcroot* self)
     {
         // Allocates a normal handle with a null target. chr later stores the current stage message
         // in it, and chq must free it, or the handle leaks.
@@ -935,7 +935,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void chq(ij* self)
+    internal static unsafe void chq(gcroot* self)
     {
         IntPtr value = new IntPtr(*(long*)self);
         GCHandle gCHandle = (GCHandle)value;
@@ -945,7 +945,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe ij* chr(ij* self, string t)
+    internal static unsafe gcroot* chr(gcroot* self, string t)
     {
         IntPtr value = new IntPtr(*(long*)self);
         GCHandle gCHandle = (GCHandle)value;
@@ -954,7 +954,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe string chs(ij* self)
+    internal static unsafe string chs(gcroot* self)
     {
         IntPtr value = new IntPtr(*(long*)self);
         GCHandle gCHandle = (GCHandle)value;

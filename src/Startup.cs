@@ -3,20 +3,20 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading;
-using e;
+using CrtImplementationDetails;
 
 // The C++/CLI module start-up and shut-down that src/Module1.cs holds in part.
-namespace e
+namespace CrtImplementationDetails
 {
     // The GCHandle of the failure message, kept at *(long*)self.
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct ij
+    internal struct gcroot
     {
     }
 
     internal struct LanguageSupport
     {
-        internal ij h;
+        internal gcroot h;
     }
 
     internal class ThisModule
@@ -164,7 +164,7 @@ internal partial class Module1
         bgl = Progress.State.Started;
         if (cgp())
         {
-            chr((ij*)self, "The C++ module failed to load during native initialization.\n");
+            chr((gcroot*)self, "The C++ module failed to load during native initialization.\n");
             __native_startup_state = __enative_startup_state.__initializing;
             __native_startup_state = __enative_startup_state.__initialized;
             bgs = true;
@@ -172,7 +172,7 @@ internal partial class Module1
         }
         bgl = Progress.State.Completed;
         bgt = Progress.State.Started;
-        chr((ij*)self, "The C++ module failed to load during appdomain initialization.\n");
+        chr((gcroot*)self, "The C++ module failed to load during appdomain initialization.\n");
         _initatexit_app_domain();
         ble();
         bqp();

@@ -83,7 +83,7 @@ internal partial class Module1
     internal static unsafe void caw(CSplashScreenEx* self, CDC* pDC)
     {
         cot(pDC, 1);
-        ATL.am text;
+        ATL.CStringT text;
         cpq((CWnd*)self, &text);
         cpr(pDC, 0, 0, &text);
         cps(&text);

@@ -10,7 +10,7 @@ using System.Runtime.InteropServices;
 namespace ATL
 {
     // CStringW: its text.
-    internal unsafe struct am
+    internal unsafe struct CStringT
     {
         internal char* m_pszData;
     }
@@ -241,9 +241,9 @@ internal partial class Module1
     }
 
     // CWnd::GetWindowText into a CStringW, and the CStringW's destructor.
-    internal static unsafe void cpq(CWnd* self, ATL.am* rString) => rString->m_pszData = (char*)Marshal.StringToHGlobalUni(cpx[(nint)self].text);
+    internal static unsafe void cpq(CWnd* self, ATL.CStringT* rString) => rString->m_pszData = (char*)Marshal.StringToHGlobalUni(cpx[(nint)self].text);
 
-    internal static unsafe void cps(ATL.am* self) => Marshal.FreeHGlobal((nint)self->m_pszData);
+    internal static unsafe void cps(ATL.CStringT* self) => Marshal.FreeHGlobal((nint)self->m_pszData);
 
     // CWnd::CenterWindow over a 1024x768 screen.
     internal static unsafe void cpn(CWnd* self, CWnd* pAlternateOwner)
@@ -415,7 +415,7 @@ internal partial class Module1
     }
 
     // CDC::TextOut: the DC keeps the text drawn on it.
-    internal static unsafe int cpr(CDC* self, int x, int y, ATL.am* str)
+    internal static unsafe int cpr(CDC* self, int x, int y, ATL.CStringT* str)
     {
         Marshal.FreeHGlobal((nint)self->m_lpszText);
         self->m_lpszText = (char*)Marshal.StringToHGlobalUni(new string(str->m_pszData));
@@ -504,7 +504,7 @@ internal partial class Module1
         return 1;
     }
 
-    internal static unsafe int cld(ATL.am* self, char* psz) => string.CompareOrdinal(new string(self->m_pszData), new string(psz));
+    internal static unsafe int cld(ATL.CStringT* self, char* psz) => string.CompareOrdinal(new string(self->m_pszData), new string(psz));
 
     internal static unsafe void AfxVariantInit(tagVARIANT* pVar) => *pVar = default;
 

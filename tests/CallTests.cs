@@ -54,7 +54,7 @@ public unsafe class CallTests
         {
             v.v = new tagVARIANT { vt = 8, bstrVal = Module1.W2BSTR(text) };
             Assert.Equal("text", Marshal.PtrToStringBSTR((IntPtr)v.v.bstrVal));
-            ATL.am s = new ATL.am { m_pszData = text };
+            ATL.CStringT s = new ATL.CStringT { m_pszData = text };
             Assert.True(Module1.bmn(&s, text));
             fixed (char* next = "texu")
             {

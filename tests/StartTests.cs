@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using e;
+using CrtImplementationDetails;
 using Xunit;
 
 // The program's state is global: one test at a time.
