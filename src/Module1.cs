@@ -766,22 +766,22 @@ internal partial class Module1
 
     internal static void cgv()
     {
-        bgd = Progress.State.Idle;
+        bgd = Progress.State.NotStarted;
     }
 
     internal static void cgw()
     {
-        bgl = Progress.State.Idle;
+        bgl = Progress.State.NotStarted;
     }
 
     internal static void cgx()
     {
-        bgt = Progress.State.Idle;
+        bgt = Progress.State.NotStarted;
     }
 
     internal static void cgy()
     {
-        bgi = Progress.State.Idle;
+        bgi = Progress.State.NotStarted;
     }
 
     [SecurityCritical]
