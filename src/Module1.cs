@@ -36,26 +36,22 @@ internal partial class Module1
 
     internal static int cvt_ascii(byte alpha)
     {
-        byte b2 = alpha;
         // Adding 191 wraps modulo 256, the same as subtracting 65. Bytes below 'A' wrap to large
         // values, so the single unsigned test "<= 25" checks both ends of 'A'..'Z'. For example,
         // 'C' (67) gives 2.
-        byte b3 = (byte)(b2 + 191);
-        if ((uint)b3 <= 25u)
+        if ((byte)(alpha + 191) <= 25)
         {
-            return (int)(alpha - 65);
+            return alpha - 65;
         }
         // Adding 159 is the same as subtracting 97 ('a'). Then alpha - 71 equals (alpha - 97) +
         // 26, so 'a' (97) gives 26 and 'z' (122) gives 51.
-        byte b4 = (byte)(b2 + 159);
-        if ((uint)b4 <= 25u)
+        if ((byte)(alpha + 159) <= 25)
         {
-            return (int)(alpha - 71);
+            return alpha - 71;
         }
         // Adding 208 is the same as subtracting 48 ('0'). Then alpha + 4 equals (alpha - 48) + 52,
         // so '0' (48) gives 52 and '9' (57) gives 61.
-        byte b5 = (byte)(b2 + 208);
-        if ((uint)b5 <= 9u)
+        if ((byte)(alpha + 208) <= 9)
         {
             return alpha + 4;
         }
@@ -231,7 +227,7 @@ internal partial class Module1
 
     internal static unsafe CTimeSpan* boe(CTimeSpan* self, int lDays, int nHours, int nMins, int nSecs)
     {
-        *(long*)self = ((((long)lDays * 24L + (long)nHours) * 60L + (long)nMins) * 60L + (long)nSecs);
+        *(long*)self = ((lDays * 24L + nHours) * 60 + nMins) * 60 + nSecs;
         return self;
     }
 
@@ -363,14 +359,11 @@ internal partial class Module1
 
     internal static unsafe int bru(OstRepair* self, tagCREATESTRUCTW* lpCreateStruct)
     {
-        // Returns -1 on failure. On success ~(-1) gives 0, the value a successful create handler
-        // returns.
-        int result = -1;
-        if (cml((CFormView*)self, lpCreateStruct) != -1)
+        if (cml((CFormView*)self, lpCreateStruct) == -1)
         {
-            result = ~result;
+            return -1;
         }
-        return result;
+        return 0;
     }
 
     internal static unsafe long bsw(OstRepair* self, void* ptr, long size, long nmemb, _iobuf* stream)
@@ -847,8 +840,7 @@ internal partial class Module1
         {
             // Undoes the increment made in chn, so the counter stays balanced when initialization
             // fails partway.
-            int num = Interlocked.Decrement(ref bgw);
-            bool flag = (num == 0) ? true : false;
+            bool flag = Interlocked.Decrement(ref bgw) == 0;
             chg();
             if (flag)
             {
@@ -928,8 +920,7 @@ internal partial class Module1
     {
         // Allocates a normal handle with a null target. chr later stores the current stage message
         // in it, and chq must free it, or the handle leaks.
-        IntPtr value = (IntPtr)GCHandle.Alloc(null);
-        *(long*)self = value.ToInt64();
+        *(long*)self = ((IntPtr)GCHandle.Alloc(null)).ToInt64();
         return self;
     }
 
@@ -937,9 +928,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void chq(gcroot* self)
     {
-        IntPtr value = new IntPtr(*(long*)self);
-        GCHandle gCHandle = (GCHandle)value;
-        gCHandle.Free();
+        GCHandle.FromIntPtr(new IntPtr(*(long*)self)).Free();
         *(long*)self = 0L;
     }
 
@@ -947,18 +936,15 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe gcroot* chr(gcroot* self, string t)
     {
-        IntPtr value = new IntPtr(*(long*)self);
-        GCHandle gCHandle = (GCHandle)value;
-        gCHandle.Target = t;
+        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)self));
+        handle.Target = t;
         return self;
     }
 
     [SecuritySafeCritical]
     internal static unsafe string chs(gcroot* self)
     {
-        IntPtr value = new IntPtr(*(long*)self);
-        GCHandle gCHandle = (GCHandle)value;
-        return (string)gCHandle.Target;
+        return (string)GCHandle.FromIntPtr(new IntPtr(*(long*)self)).Target;
     }
 
     [SecurityCritical]
@@ -967,8 +953,7 @@ internal partial class Module1
     {
         if (bhk != null)
         {
-            IntPtr value = new IntPtr(bhk);
-            return (ValueType)GCHandle.FromIntPtr(value);
+            return GCHandle.FromIntPtr(new IntPtr(bhk));
         }
         return null;
     }
@@ -1076,15 +1061,14 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe int _initatexit_m()
     {
-        bool flag = true;
         int result = 0;
-        if (cig() == flag)
+        if (cig())
         {
             // 256 bytes hold 32 eight-byte function pointers, which matches the capacity of 32
             // stored below. The begin and end pointers start equal, meaning the list is empty.
             // They are kept encoded with EncodePointer, so they must be decoded before use.
             IntPtr intPtr = Marshal.AllocHGlobal(256);
-            delegate*<void>* ptr = (delegate*<void>*)(void*)EncodePointer(intPtr.ToPointer());
+            delegate*<void>* ptr = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
             bhh = ptr;
             bhi = ptr;
             bhg = 32uL;
@@ -1097,11 +1081,10 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe int _initatexit_app_domain()
     {
-        bool flag = true;
-        if (cig() == flag)
+        if (cig())
         {
             IntPtr intPtr = Marshal.AllocHGlobal(256);
-            __onexitbegin_app_domain = (delegate*<void>*)(void*)EncodePointer(intPtr.ToPointer());
+            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32uL;
         }
