@@ -725,7 +725,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe int cgm(void* cookie)
     {
-        GC.KeepAlive(2147483647);
+        GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
@@ -733,7 +733,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool cgp()
     {
-        return (bool)(((cgn() && !bgs) || (cgo() && !bgv && (int)__native_startup_state == 0)) ? true : false);
+        return (cgn() && !bgs) || (cgo() && !bgv && __native_startup_state == __enative_startup_state.__uninitialized);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
