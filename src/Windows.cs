@@ -1,5 +1,5 @@
 // The program's own windows, dialogs and controls: message maps, constructors and handlers that
-// src/Module1.cs calls, the mail body and attachment jobs, and Main.
+// src/Module1.cs calls, the mail body display and attachment writer, and Main.
 internal partial class Module1
 {
     internal static unsafe CMailItemsBody* gMailItemsBody;
