@@ -236,7 +236,7 @@ internal partial class Module1
                 if (count == bhg)
                 {
                     bhg *= 2;
-                    begin = (delegate*<void>*)Marshal.ReAllocHGlobal((IntPtr)begin, (IntPtr)(long)(bhg * 8)).ToPointer();
+                    begin = (delegate*<void>*)Marshal.ReAllocHGlobal((IntPtr)begin, (nint)(bhg * 8)).ToPointer();
                     bhh = (delegate*<void>*)EncodePointer(begin);
                 }
                 begin[count] = (delegate*<void>)EncodePointer(func);
