@@ -1067,10 +1067,8 @@ internal partial class Module1
             // 256 bytes hold 32 eight-byte function pointers, which matches the capacity of 32
             // stored below. The begin and end pointers start equal, meaning the list is empty.
             // They are kept encoded with EncodePointer, so they must be decoded before use.
-            IntPtr intPtr = Marshal.AllocHGlobal(256);
-            delegate*<void>* ptr = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-            bhh = ptr;
-            bhi = ptr;
+            bhh = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
+            bhi = bhh;
             bhg = 32uL;
             result = 1;
         }
@@ -1083,8 +1081,7 @@ internal partial class Module1
     {
         if (cig())
         {
-            IntPtr intPtr = Marshal.AllocHGlobal(256);
-            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32uL;
         }
