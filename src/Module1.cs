@@ -759,22 +759,22 @@ internal partial class Module1
 
     internal static void cgv()
     {
-        bgd = Progress.State.NotStarted;
+        bgd = Progress.State.Idle;
     }
 
     internal static void cgw()
     {
-        bgl = Progress.State.NotStarted;
+        bgl = Progress.State.Idle;
     }
 
     internal static void cgx()
     {
-        bgt = Progress.State.NotStarted;
+        bgt = Progress.State.Idle;
     }
 
     internal static void cgy()
     {
-        bgi = Progress.State.NotStarted;
+        bgi = Progress.State.Idle;
     }
 
     [SecurityCritical]

@@ -25,7 +25,7 @@ namespace CrtImplementationDetails
 
     internal class Progress
     {
-        internal enum State { NotStarted, Started, Completed }
+        internal enum State { Idle, Started, Completed }
     }
 
     internal class ModuleLoadException : Exception
